@@ -1,0 +1,44 @@
+using Firebase.Database;
+using Firebase.Database.Query;
+using Newtonsoft.Json;
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace TelsaRia
+{
+    public class AppVer
+    {
+        public string VerName { get; set; }
+    }
+
+    /// <summary>
+    /// The version check only tests whether the AppVer endpoint answers with 200; VerName is never
+    /// compared.
+    /// </summary>
+    public class AppVerRepo
+    {
+        readonly FirebaseClient firebaseClient = new FirebaseClient("https://billinquiry-db.example/");
+        public async Task<bool> GetAppVer()
+        {
+            try
+            {
+                // A new client is built on each call and is not disposed.
+                HttpClientHandler httpClientHandler = new HttpClientHandler();
+                HttpClient client = new HttpClient(httpClientHandler);
+                var response = await client.GetAsync("https://billinquiry-db.example/AppVer").ConfigureAwait(false);
+                // Any other status, including redirects, counts as a failed check.
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    return true;
+                }
+                return false;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}
