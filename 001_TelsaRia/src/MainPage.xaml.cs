@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TelsaRia
 {
-    [XamlFilePath("MainPage.xaml")]
     public partial class MainPage : FlyoutPage
     {
         public MainPage()

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace TelsaRia.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\AboutPage.xaml")]
     public partial class AboutPage : ContentPage
     {
         public AboutPage()

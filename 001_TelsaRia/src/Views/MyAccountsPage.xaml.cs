@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TelsaRia.Services;
-using TelsaRia.Services.Data;
 using Xamarin.Essentials;
 
 namespace TelsaRia.Views

@@ -1,4 +1,3 @@
-using TelsaRia.ViewModels;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,17 +1,48 @@
+using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using TelsaRia.Models;
-using TelsaRia.ViewModels;
 
 namespace TelsaRia.Views.Consumer
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConsumerDetails : ContentPage
     {
+        StackLayout main_layout;
+        Label lblHeader, lblSubHeader, lblSeptageFee, lblSeptageFee2;
+        Label lblAccountNo, lblMeterNo, lblAccountName, lblRemarks, lblConsumptionPeriod, lblPrevReading, lblPresReading, lblConsumption;
+        Label lblBillAmount, lblPenaltyAmount, lblDiscount, lblArrears, lblBeforeDue, lblAfterDue, lblDueDate, lblDisconnectionDate;
+        Label txtAccountNo, txtMeterNo, txtAccountName, txtRemarks, txtConsumptionPeriod, txtPrevReading, txtPresReading, txtConsumption;
+        Label txtBillAmount, txtPenaltyAmount, txtSeptageFee, txtDiscount, txtArrears, txtBeforeDue, txtAfterDue, txtDueDate, txtDisconnectionDate;
+
         public ConsumerDetails()
         {
             InitializeComponent();
+        }
+
+        public ConsumerDetails(ConsumerModel consumer)
+        {
+            InitializeComponent();
+
+            txtAccountNo.Text = consumer.account_no;
+            txtMeterNo.Text = consumer.meter_no;
+            txtAccountName.Text = consumer.consumer_name;
+            txtRemarks.Text = consumer.remarks;
+            txtConsumptionPeriod.Text = consumer.consumption_period;
+            txtPrevReading.Text = consumer.prev_reading;
+            txtPresReading.Text = consumer.pres_reading;
+            txtConsumption.Text = consumer.consumption;
+            txtBillAmount.Text = consumer.bill_amount;
+            txtPenaltyAmount.Text = consumer.penalty_amount;
+            txtSeptageFee.Text = consumer.septage_fee;
+            txtDiscount.Text = consumer.discount;
+            txtArrears.Text = consumer.arrears;
+
+            double before_due = Convert.ToDouble(consumer.bill_amount) + Convert.ToDouble(consumer.septage_fee) + Convert.ToDouble(consumer.arrears) - Convert.ToDouble(consumer.discount);
+            txtBeforeDue.Text = string.Format("{0:N2}", before_due);
+            txtAfterDue.Text = string.Format("{0:N2}", before_due + Convert.ToDouble(consumer.penalty_amount));
+            txtDueDate.Text = consumer.due_date;
+            txtDisconnectionDate.Text = consumer.disconnection_date;
         }
 
         /// <summary>

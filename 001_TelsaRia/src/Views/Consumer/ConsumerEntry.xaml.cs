@@ -1,9 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TelsaRia.Repository;
-using TelsaRia.Model;
-using TelsaRia.Utilities;
 
 namespace TelsaRia.Views.Consumer
 {

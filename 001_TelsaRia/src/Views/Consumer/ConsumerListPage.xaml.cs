@@ -1,4 +1,3 @@
-using TelsaRia.SQLite;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
