@@ -19,7 +19,7 @@ namespace TelsaRia
     /// </summary>
     public class AppVerRepo
     {
-        readonly FirebaseClient firebaseClient = new FirebaseClient("https://billinquiry-db.example/");
+        readonly FirebaseClient firebaseClient = new FirebaseClient(ConsumerRepository.DatabaseUrl);
         public async Task<bool> GetAppVer()
         {
             try
@@ -27,7 +27,7 @@ namespace TelsaRia
                 // A new client is built on each call and is not disposed.
                 HttpClientHandler httpClientHandler = new HttpClientHandler();
                 HttpClient client = new HttpClient(httpClientHandler);
-                var response = await client.GetAsync("https://billinquiry-db.example/AppVer").ConfigureAwait(false);
+                var response = await client.GetAsync(ConsumerRepository.DatabaseUrl + "AppVer").ConfigureAwait(false);
                 // Any other status, including redirects, counts as a failed check.
                 if (response.StatusCode == HttpStatusCode.OK)
                 {

@@ -14,7 +14,12 @@ namespace TelsaRia
     /// </summary>
     public class ConsumerRepository
     {
-        readonly FirebaseClient firebaseClient = new FirebaseClient("https://billinquiry-db.example/");
+        /// <summary>
+        /// The database address: TELSARIA_DB_URL when it is set, else the cloud database.
+        /// </summary>
+        public static string DatabaseUrl => Environment.GetEnvironmentVariable("TELSARIA_DB_URL") ?? "https://billinquiry-db.example/";
+
+        readonly FirebaseClient firebaseClient = new FirebaseClient(DatabaseUrl);
         
         /// <summary>
         /// PostAsync stores the record under a new generated key rather than under the account
