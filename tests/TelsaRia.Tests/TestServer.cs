@@ -18,7 +18,7 @@ namespace TelsaRia.Tests
         /// </summary>
         public static DatabaseServer Start(string json = null)
         {
-            var server = new DatabaseServer(FreePort(), JObject.Parse(json ?? File.ReadAllText("sample-data.json")));
+            var server = new DatabaseServer(FreePort(), JObject.Parse(json ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample-data.json"))));
             Environment.SetEnvironmentVariable("TELSARIA_DB_URL", server.Url);
             return server;
         }
