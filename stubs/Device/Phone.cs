@@ -54,7 +54,8 @@ namespace Device
             foreach (var item in page.ToolbarItems)
             {
                 lines.Add("[" + item.Text + "]" + (item.IsEnabled ? "" : " (disabled)"));
-                targets.Add((item.Text, ((IMenuItemController)item).Activate));
+                if (item.IsEnabled)
+                    targets.Add((item.Text, ((IMenuItemController)item).Activate));
             }
             Write(page, page, lines);
             return string.Join(Environment.NewLine, lines);
@@ -77,7 +78,8 @@ namespace Device
                     return;
                 case Button button:
                     lines.Add("[" + button.Text + "]" + (button.IsEnabled ? "" : " (disabled)"));
-                    targets.Add((button.Text, button.SendClicked));
+                    if (button.IsEnabled)
+                        targets.Add((button.Text, button.SendClicked));
                     return;
                 case ActivityIndicator indicator:
                     busy |= indicator.IsRunning;

@@ -25,6 +25,17 @@ namespace TelsaRia.Tests
 
         public void Dispose() => server.Dispose();
 
+        /// <summary>
+        /// A linked account as the app stores it; with no timestamp it is stale, so the app
+        /// refreshes it from the server when My Accounts appears.
+        /// </summary>
+        protected static void Linked(string accountNo, string meterNo, string timestamp = null)
+        {
+            var dbHelper = new SQLiteDBHelper();
+            dbHelper.createDataBase();
+            dbHelper.InsertIntoTableAccount(new Account { AccountNo = accountNo, MeterNo = meterNo, due_date = "NULL", updated_timestamp = timestamp });
+        }
+
         protected static void OnPhone(Func<Phone, Task> steps)
         {
             AsyncContext.Run(async () =>

@@ -33,7 +33,7 @@ namespace TelsaRia.Views
 
         private async void btnYes_Clicked(object sender, EventArgs e)
         {
-            bool confirmDel = await DisplayAlert("Delete Link", "Do you really want to delete linked account [" + txtAccountNo.Text + " - " + txtAccountName.Text + "]?", "Yes", "No").ConfigureAwait(false);
+            bool confirmDel = await DisplayAlert("Delete Link", "Do you really want to delete linked account [" + txtAccountNo.Text + " - " + txtAccountName.Text + "]?", "Yes", "No");
 
             if (confirmDel)
             {
