@@ -186,7 +186,7 @@ namespace Device
         public async Task Settle()
         {
             string last = null;
-            for (int quiet = 0, polls = 0; quiet < 5 && polls < 300 && Alert == null; polls++)
+            for (int quiet = 0, polls = 0; quiet < 8 && polls < 300 && Alert == null; polls++)
             {
                 await Task.Delay(40);
                 string now = Screen();
