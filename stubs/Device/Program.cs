@@ -22,8 +22,8 @@ namespace Device
                     Console.WriteLine("> " + line);
                     Console.WriteLine(await phone.Do(line.Trim()));
                 }
+                Environment.Exit(0);
             });
-            Environment.Exit(0);
         }
     }
 }

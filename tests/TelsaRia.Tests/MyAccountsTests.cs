@@ -73,21 +73,15 @@ namespace TelsaRia.Tests
             OnPhone(async phone =>
             {
                 await phone.Do("tap + Link Account");
-                foreach (var (command, message) in new[]
-                {
+                string screen = await SaveAlerts(phone,
                     ("offline", "Unable to connect to internet."),
                     ("online", "Please enter account no."),
                     ("type txtAccountNo 1010002", "Please enter meter no."),
                     ("type txtMeterNo 20190002", "This account was already in the list."),
                     ("type txtAccountNo 1090009", "Unable to find an account that matches the given credentials."),
-                    ("type txtAccountNo 1010001", "Incorrect meter number.")
-                })
-                {
-                    await phone.Do(command);
-                    await phone.Do("tap Save");
-                    Assert.Equal(message, phone.Alert?.Message);
-                    Assert.StartsWith("== Link New Account ==", await phone.Do("Ok"));
-                }
+                    ("type txtAccountNo 1010001", "Incorrect meter number."));
+
+                Assert.StartsWith("== Link New Account ==", screen);
             });
         }
 

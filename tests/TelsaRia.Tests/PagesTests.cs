@@ -56,19 +56,10 @@ namespace TelsaRia.Tests
             Assert.Matches(@"- 101-0001 20190001\s+- 101-0002 20190002\s+- 101-0003", phone.Screen());
 
             await phone.Do("tap Add");
-            string entry = null;
-            foreach (var (command, message) in new[]
-            {
+            string entry = await SaveAlerts(phone,
                 ("type txtMeterNo", "Please enter account no."),
                 ("type txtAccountNo 300-0001", "Please enter meter no."),
-                ("type txtMeterNo 77", "Consumer has been saved.")
-            })
-            {
-                await phone.Do(command);
-                await phone.Do("tap Save");
-                Assert.Equal(message, phone.Alert?.Message);
-                entry = await phone.Do("Ok");
-            }
+                ("type txtMeterNo 77", "Consumer has been saved."));
             Assert.Contains("txtAccountNo: (Enter your account no.)", entry);
             Assert.Contains("- 300-0001 77", await phone.Do("back"));
 

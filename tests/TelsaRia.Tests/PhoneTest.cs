@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Device;
 using Nito.AsyncEx;
 using Xamarin.Essentials;
+using Xunit;
 
 namespace TelsaRia.Tests
 {
@@ -34,6 +35,23 @@ namespace TelsaRia.Tests
             var dbHelper = new SQLiteDBHelper();
             dbHelper.createDataBase();
             dbHelper.InsertIntoTableAccount(new Account { AccountNo = accountNo, MeterNo = meterNo, due_date = "NULL", updated_timestamp = timestamp });
+        }
+
+        /// <summary>
+        /// For each step: runs its command, taps Save, expects an alert with its message and
+        /// answers it. Gives the screen after the last answer.
+        /// </summary>
+        protected static async Task<string> SaveAlerts(Phone phone, params (string Command, string Message)[] steps)
+        {
+            string screen = null;
+            foreach (var (command, message) in steps)
+            {
+                await phone.Do(command);
+                await phone.Do("tap Save");
+                Assert.Equal(message, phone.Alert?.Message);
+                screen = await phone.Do("Ok");
+            }
+            return screen;
         }
 
         protected static void OnPhone(Func<Phone, Task> steps)
