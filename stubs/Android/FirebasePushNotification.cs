@@ -10,7 +10,11 @@ namespace Plugin.FirebasePushNotification
 
     public class FirebasePushNotification
     {
-        public event EventHandler<FirebasePushNotificationTokenEventArgs> OnTokenRefresh;
+        public event EventHandler<FirebasePushNotificationTokenEventArgs> OnTokenRefresh
+        {
+            add { }
+            remove { }
+        }
     }
 
     public static class CrossFirebasePushNotification

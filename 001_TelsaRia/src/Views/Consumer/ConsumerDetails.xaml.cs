@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-
 namespace TelsaRia.Views.Consumer
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
