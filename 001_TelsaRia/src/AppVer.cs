@@ -24,9 +24,9 @@ namespace TelsaRia
         {
             try
             {
-                // A new client is built on each call and is not disposed.
-                HttpClientHandler httpClientHandler = new HttpClientHandler();
-                HttpClient client = new HttpClient(httpClientHandler);
+                // A new client is built on each call and disposed when the call ends.
+                using HttpClientHandler httpClientHandler = new HttpClientHandler();
+                using HttpClient client = new HttpClient(httpClientHandler);
                 var response = await client.GetAsync(ConsumerRepository.DatabaseUrl + "AppVer").ConfigureAwait(false);
                 // Any other status, including redirects, counts as a failed check.
                 if (response.StatusCode == HttpStatusCode.OK)

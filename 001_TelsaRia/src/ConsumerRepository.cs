@@ -36,8 +36,7 @@ namespace TelsaRia
         }
 
         /// <summary>
-        /// Downloads the whole node. The address field is not copied here, so it always comes back
-        /// null.
+        /// Downloads the whole node.
         /// </summary>
         public async Task<List<ConsumerModel>> GetAll()
         {
@@ -51,6 +50,7 @@ namespace TelsaRia
                       account_no = item.Object.account_no,
                       meter_no = item.Object.meter_no,
                       consumer_name = item.Object.consumer_name,
+                      address = item.Object.address,
                       remarks = item.Object.remarks,
                       consumption_period = item.Object.consumption_period,
                       prev_reading = item.Object.prev_reading,
@@ -89,6 +89,7 @@ namespace TelsaRia
                       account_no = item.Object.account_no,
                       meter_no = item.Object.meter_no,
                       consumer_name = item.Object.consumer_name,
+                      address = item.Object.address,
                       remarks = item.Object.remarks,
                       consumption_period = item.Object.consumption_period,
                       prev_reading = item.Object.prev_reading,
@@ -166,6 +167,7 @@ namespace TelsaRia
                       account_no = item.Object.account_no,
                       meter_no = item.Object.meter_no,
                       consumer_name = item.Object.consumer_name,
+                      address = item.Object.address,
                       remarks = item.Object.remarks,
                       consumption_period = item.Object.consumption_period,
                       prev_reading = item.Object.prev_reading,

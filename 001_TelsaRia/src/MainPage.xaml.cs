@@ -36,7 +36,7 @@ namespace TelsaRia
                 if (await DisplayAlert("Confirm Exit", "Do you really want to exit this app?", "Yes", "No").ConfigureAwait(false))
                 {
                     var currentProcess = System.Diagnostics.Process.GetCurrentProcess();
-                    currentProcess.CloseMainWindow();
+                    currentProcess.Kill();
                 }
             });
             // Returning true stops the default back action; the app only closes when Yes is

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using TelsaRia.Views;
 using TelsaRia.Views.Consumer;
 using Xunit;
@@ -31,10 +34,21 @@ namespace TelsaRia.Tests
             await phone.Do("back");
             Assert.Equal(("Confirm Exit", "Do you really want to exit this app?"), (phone.Alert.Title, phone.Alert.Message));
             Assert.StartsWith("== My Accounts ==", await phone.Do("No"));
-
-            await phone.Do("back");
-            await phone.Do("Yes");
         });
+
+        [Fact]
+        public void YesInConfirmExitEndsTheApp()
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Device.dll"));
+            using var device = Process.Start(start);
+            device.StandardInput.WriteLine("back");
+            device.StandardInput.WriteLine("Yes");
+            bool ended = device.WaitForExit(30000);
+            if (!ended)
+                device.Kill();
+            Assert.True(ended, "the app still runs after Yes");
+        }
 
         [Fact]
         public void AboutAndHomePagesShowTheirText() => OnPhone(async phone =>

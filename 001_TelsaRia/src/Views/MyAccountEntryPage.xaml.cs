@@ -65,8 +65,8 @@ namespace TelsaRia.Views
 
             // Captured once so the lookup, the comparison and the stored row all use the same
             // text.
-            string AccountNo = txtAccountNo.Text;
-            string MeterNo = txtMeterNo.Text;
+            string AccountNo = txtAccountNo.Text?.Trim();
+            string MeterNo = txtMeterNo.Text?.Trim();
 
             if (await isValid())
             {

@@ -60,13 +60,10 @@ namespace TelsaRia.Views
             {
                 return;
             }
-            AddToolBarItem.IsEnabled = false;
-            frmDisable = true;
-
-            // This return happens after frmDisable is set, so a null item leaves the flag true and
-            // the toolbar button disabled until something else clears them.
             if (e.Item == null)
                 return;
+            AddToolBarItem.IsEnabled = false;
+            frmDisable = true;
 
             var item = e.Item as Account;
             await Navigation.PushModalAsync(new TelsaRia.Views.AccountDetails(item));
@@ -286,9 +283,7 @@ namespace TelsaRia.Views
 
         async void DeleteProcess(string stAccountNo, string stMeterNo, string stAcctName)
         {
-            // ConfigureAwait(false) lets the code after the await run off the UI thread, and the
-            // refresh it calls updates controls from there.
-            bool action = await DisplayAlert("Delete Link", "Do you really want to delete linked account [" + stAccountNo + " - " + stAcctName + "]?", "Yes", "No").ConfigureAwait(false);
+            bool action = await DisplayAlert("Delete Link", "Do you really want to delete linked account [" + stAccountNo + " - " + stAcctName + "]?", "Yes", "No");
             if (action)
             {
                 dbHelper.DeleteRecord(stAccountNo);
