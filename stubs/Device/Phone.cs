@@ -27,7 +27,7 @@ namespace Device
         public Phone()
         {
             FormsAppCompatActivity.AlertHandler = alert => Alert = alert;
-            Activity = (FormsAppCompatActivity)Android.App.Activity.Launch(Assembly.Load("TelsaRiaDroid"));
+            Activity = (FormsAppCompatActivity)Android.App.Activity.Launch(Assembly.Load("TelsaRia.Droid"));
         }
 
         FlyoutPage Flyout => Activity.Application.MainPage as FlyoutPage;
