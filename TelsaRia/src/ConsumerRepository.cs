@@ -27,10 +27,10 @@ namespace TelsaRia
         /// </summary>
         public async Task<bool> Save(ConsumerModel consumer)
         {
-            var addedPerson = await firebaseClient
+            var addedConsumer = await firebaseClient
                       .Child("ConsumerModel")
                       .PostAsync(JsonConvert.SerializeObject(consumer)).ConfigureAwait(false);
-            if (!string.IsNullOrEmpty(addedPerson.Key))
+            if (!string.IsNullOrEmpty(addedConsumer.Key))
                 return true;
             return false;
         }
@@ -119,7 +119,7 @@ namespace TelsaRia
         {
             try
             {
-                var items = (await firebaseClient
+                return (await firebaseClient
                   .Child("ConsumerModel")
                   .OrderByKey().StartAt(account_no).EndAt(account_no)
                   .OnceAsync<ConsumerModel>().ConfigureAwait(false))
@@ -143,7 +143,6 @@ namespace TelsaRia
                       disconnection_date = item.Object.disconnection_date,
                       Id = item.Key,
                   }).FirstOrDefault();
-                return items;
             }
             catch (Exception)
             {

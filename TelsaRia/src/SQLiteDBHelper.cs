@@ -283,7 +283,7 @@ namespace TelsaRia
                 {
                     // The rows read are not used, so the result only shows whether the query ran
                     // without error.
-                    var Account = connection.Query<Account>("SELECT * FROM Account WHERE Id=?", account.Id);
+                    var accounts = connection.Query<Account>("SELECT * FROM Account WHERE Id=?", account.Id);
                     
                     return true;
                 }

@@ -117,27 +117,27 @@ namespace TelsaRia.Views
                         {
                             // Only the account number is kept from the stored row; every other
                             // field comes from the server.
-                            ConsumerModel Accounts = await consumerRepo.GetAccount(dr.AccountNo, dr.MeterNo);
-                            if (Accounts != null)
+                            ConsumerModel consumer = await consumerRepo.GetAccount(dr.AccountNo, dr.MeterNo);
+                            if (consumer != null)
                             {
                                 Account dt = new Account();
                                 dt.AccountNo = dr.AccountNo;
-                                dt.MeterNo = Accounts.meter_no;
-                                dt.AccountName = Accounts.consumer_name;
-                                dt.address = Accounts.address;
-                                dt.remarks = Accounts.remarks;
-                                dt.consumption_period = Accounts.consumption_period;
-                                dt.prev_reading = Accounts.prev_reading;
-                                dt.pres_reading = Accounts.pres_reading;
-                                dt.consumption = Accounts.consumption;
-                                dt.bill_amount = Accounts.bill_amount;
-                                dt.penalty_amount = Accounts.penalty_amount;
-                                dt.septage_fee = Accounts.septage_fee;
-                                dt.arrears = Accounts.arrears;
-                                dt.discount = Accounts.discount;
-                                dt.due_date = Accounts.due_date;
-                                dt.disconnection_date = Accounts.disconnection_date;
-                                dt.Id = Accounts.Id;
+                                dt.MeterNo = consumer.meter_no;
+                                dt.AccountName = consumer.consumer_name;
+                                dt.address = consumer.address;
+                                dt.remarks = consumer.remarks;
+                                dt.consumption_period = consumer.consumption_period;
+                                dt.prev_reading = consumer.prev_reading;
+                                dt.pres_reading = consumer.pres_reading;
+                                dt.consumption = consumer.consumption;
+                                dt.bill_amount = consumer.bill_amount;
+                                dt.penalty_amount = consumer.penalty_amount;
+                                dt.septage_fee = consumer.septage_fee;
+                                dt.arrears = consumer.arrears;
+                                dt.discount = consumer.discount;
+                                dt.due_date = consumer.due_date;
+                                dt.disconnection_date = consumer.disconnection_date;
+                                dt.Id = consumer.Id;
                                 dt.updated_timestamp = System.DateTime.Now.ToString();
 
                                 blnAnswer = dbHelper.InsertIntoTableAccount(dt);
@@ -167,29 +167,29 @@ namespace TelsaRia.Views
                     if (!dr.IsUpdated)
                     {
 
-                        ConsumerModel Accounts = await consumerRepo.GetAccount(dr.AccountNo, dr.MeterNo);
-                        if (Accounts != null)
+                        ConsumerModel consumer = await consumerRepo.GetAccount(dr.AccountNo, dr.MeterNo);
+                        if (consumer != null)
                         {
                             Account acct = new Account();
                             // Unlike pass one, the account number is taken from the server
                             // response, not from the stored row.
-                            acct.AccountNo = Accounts.account_no;
-                            acct.MeterNo = Accounts.meter_no;
-                            acct.AccountName = Accounts.consumer_name;
-                            acct.address = Accounts.address;
-                            acct.remarks = Accounts.remarks;
-                            acct.consumption_period = Accounts.consumption_period;
-                            acct.prev_reading = Accounts.prev_reading;
-                            acct.pres_reading = Accounts.pres_reading;
-                            acct.consumption = Accounts.consumption;
-                            acct.bill_amount = Accounts.bill_amount;
-                            acct.penalty_amount = Accounts.penalty_amount;
-                            acct.septage_fee = Accounts.septage_fee;
-                            acct.arrears = Accounts.arrears;
-                            acct.discount = Accounts.discount;
-                            acct.due_date = Accounts.due_date;
-                            acct.disconnection_date = Accounts.disconnection_date;
-                            acct.Id = Accounts.Id;
+                            acct.AccountNo = consumer.account_no;
+                            acct.MeterNo = consumer.meter_no;
+                            acct.AccountName = consumer.consumer_name;
+                            acct.address = consumer.address;
+                            acct.remarks = consumer.remarks;
+                            acct.consumption_period = consumer.consumption_period;
+                            acct.prev_reading = consumer.prev_reading;
+                            acct.pres_reading = consumer.pres_reading;
+                            acct.consumption = consumer.consumption;
+                            acct.bill_amount = consumer.bill_amount;
+                            acct.penalty_amount = consumer.penalty_amount;
+                            acct.septage_fee = consumer.septage_fee;
+                            acct.arrears = consumer.arrears;
+                            acct.discount = consumer.discount;
+                            acct.due_date = consumer.due_date;
+                            acct.disconnection_date = consumer.disconnection_date;
+                            acct.Id = consumer.Id;
                             acct.updated_timestamp = System.DateTime.Now.ToString();
 
                             dbHelper.UpdateTableAccount(acct);
@@ -294,15 +294,15 @@ namespace TelsaRia.Views
         async void SwipeDelete_Invoked(object sender, EventArgs e)
         {
             var item = sender as SwipeItem;
-            var emp = item.CommandParameter as Account;
-            // emp is read without a null check, so this assumes CommandParameter is always bound
-            // to an Account.
-            bool answer = await DisplayAlert("Delete", "Delete " + emp.AccountNo + " - " + emp.AccountName, "Yes", "No");
+            var account = item.CommandParameter as Account;
+            // account is read without a null check, so this assumes CommandParameter is always
+            // bound to an Account.
+            bool answer = await DisplayAlert("Delete", "Delete " + account.AccountNo + " - " + account.AccountName, "Yes", "No");
             if (answer)
             {
                 // This delete matches on both account and meter number, whereas the DeleteRecord
                 // helper above matches on the account number only.
-                await dbHelper.DeleteRecordAsync(emp.AccountNo, emp.MeterNo);
+                await dbHelper.DeleteRecordAsync(account.AccountNo, account.MeterNo);
                 RefreshView_Refreshing(null, null);
             }
         }
