@@ -126,8 +126,8 @@ namespace FirebaseServer
         static string Encode(long value, int length)
         {
             var chars = new char[length];
-            for (int i = length - 1; i >= 0; i--, value /= 64)
-                chars[i] = PushChars[(int)(value % 64)];
+            for (int i = length - 1; i >= 0; i--, value /= PushChars.Length)
+                chars[i] = PushChars[(int)(value % PushChars.Length)];
             return new string(chars);
         }
 
